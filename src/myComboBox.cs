@@ -10,7 +10,7 @@ namespace WindowsFormsFamilyManage
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == 0x0302 && m.Msg == 0x0204)
+            if (m.Msg == 0x0302 || m.Msg == 0x0204)
                 return;
             base.WndProc(ref m);
         }
