@@ -73,7 +73,7 @@ public class JobTests
     [Fact]
     public void CategoriesListedByKindAndHeaderRefused()
     {
-        string sql = "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 1, 1), (@p1, 0, 0), (@p2, 1, 1)";
+        string sql = "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 1, 2), (@p1, 0, 0), (@p2, 1, 2)";
         Assert.Equal(new[] { "收入", "工资", "奖金" }, Fill(pc.InsertComShopID_Kind, sql, "工资", "收入 ", "奖金"));
         Assert.Equal(new[] { 0, 1, 1 }, cb.Items.Cast<Items_Class>().Select(i => i.Id));
         cb.SelectedIndexChanged += delegate { pc.Control_ComBox_Items(cb); };
@@ -85,7 +85,7 @@ public class JobTests
 
     [Fact]
     public void TopCategoriesListed() =>
-        Assert.Equal(new[] { "收入", "支出" }, Fill(pc.InsertComboBoxFisrtKind, "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 2, 0), ('工资', 1, 1), (@p1, 1, 0)", "支出", "收入"));
+        Assert.Equal(new[] { "收入", "支出" }, Fill(pc.InsertComboBoxFisrtKind, "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 2, 0), (@p1, 1, 1), (@p2, 1, 0)", "支出", "工资", "收入"));
 
     [Fact]
     public void ExpenseKindsListed() =>
