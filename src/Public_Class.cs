@@ -73,24 +73,31 @@ namespace WindowsFormsFamilyManage
 
             cmd.Parameters.Add(param[0]);
             cmd.Parameters.Add(param[1]);
-            int i = cmd.ExecuteNonQuery();
-            if (i > 0)
-                MessageBox.Show("成功");
+            try
+            {
+                int i = cmd.ExecuteNonQuery();
+                if (i > 0)
+                    MessageBox.Show("成功");
 
-            // The procedure must set @sum; a DBNull output makes Convert.ToDecimal throw
-            // InvalidCastException.
-            decimal AccoutsMoney = Convert.ToDecimal(param[1].Value);
-            // Equal counts as enough: a balance of 100.00 passes a sum of 100.00.
-            if (AccoutsMoney >= sum)
-            {
-                conn.Close();
-                return true;
+                // The procedure must set @sum; a DBNull output makes Convert.ToDecimal throw
+                // InvalidCastException.
+                decimal AccoutsMoney = Convert.ToDecimal(param[1].Value);
+                // Equal counts as enough: a balance of 100.00 passes a sum of 100.00.
+                if (AccoutsMoney >= sum)
+                {
+                    conn.Close();
+                    return true;
+                }
+                else
+                {
+                    MessageBox.Show("《" + accounts + "》账户金额不够" + "\n" + "《" + accounts + "》账户金额：" + AccoutsMoney, "提示");
+                    conn.Close();
+                    return false;
+                }
             }
-            else
+            finally
             {
-                MessageBox.Show("《" + accounts + "》账户金额不够" + "\n" + "《" + accounts + "》账户金额：" + AccoutsMoney, "提示");
                 conn.Close();
-                return false;
             }
         }
 
@@ -100,7 +107,7 @@ namespace WindowsFormsFamilyManage
         {
             // "89.99" and "12" pass; "89.9", "12.345" and "-5" fail, because a fraction must have
             // exactly two digits and no sign is allowed.
-            string templateString = @"^(0|[1-9][0-9]*)+(\.[0-9]{2})?$";//金额格式
+            string templateString = @"^[0-9]+(\.[0-9]{2})?$";//金额格式
             Regex myregex = new Regex(templateString);//实例化REGEX类
             string thsunm = sum.Text.Trim();
             if (myregex.IsMatch(thsunm))
@@ -146,25 +153,31 @@ namespace WindowsFormsFamilyManage
             SqlCommand myCom3 = new SqlCommand("select * from fenleilibiao_Table order by Kind,id", myCon);
             SqlDataReader SqlReader3 = myCom3.ExecuteReader();
 
-            while (SqlReader3.Read())
+            try
             {
-                // Throws if the kind is not numeric or falls outside the Int16 range.
-                int _kind = Convert.ToInt16(SqlReader3[2].ToString().Trim());
-                string _name = SqlReader3[1].ToString().Trim();
-
-                Items_Class cl = new Items_Class(_kind, _name);
-
-                if (_kind == 0)
+                while (SqlReader3.Read())
                 {
-                    cb.Items.Add(cl);
-                }
-                else
-                {
-                    cb.Items.Add(cl);
+                    // Throws if the kind is not numeric or falls outside the Int16 range.
+                    int _kind = Convert.ToInt16(SqlReader3[2].ToString().Trim());
+                    string _name = SqlReader3[1].ToString().Trim();
+
+                    Items_Class cl = new Items_Class(_kind, _name);
+
+                    if (_kind == 0)
+                    {
+                        cb.Items.Add(cl);
+                    }
+                    else
+                    {
+                        cb.Items.Add(cl);
+                    }
                 }
             }
-            SqlReader3.Close();
-            myCon.Close();
+            finally
+            {
+                SqlReader3.Close();
+                myCon.Close();
+            }
         }
 
         public void InsertComboBoxFisrtKind(ComboBox cb)
