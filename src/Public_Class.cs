@@ -54,10 +54,8 @@ namespace WindowsFormsFamilyManage
         //判断存入的金额是否大于选定账户金额
         public bool IsAboveAccountsSum(string accounts, decimal sum)
         {
-            SqlConnection conn = new SqlConnection();
-
             GoodMethod.getSqlConnection myConn = new GoodMethod.getSqlConnection();
-            conn = myConn.GetCon();
+            SqlConnection conn = myConn.GetCon();
             SqlCommand cmd = new SqlCommand("", conn);
 
             cmd.CommandText = "IsAboveMoney"; cmd.CommandType = CommandType.StoredProcedure;
@@ -203,10 +201,9 @@ namespace WindowsFormsFamilyManage
 
         public void Control_ComBox_Items( ComboBox cb)
         {
-            WindowsFormsFamilyManage.Items_Class MyitemName = new Items_Class(2, "Name");
             // Throws InvalidCastException if the list holds anything other than Items_Class
             // entries.
-            MyitemName = (Items_Class)cb.SelectedItem;
+            Items_Class MyitemName = (Items_Class)cb.SelectedItem;
             if (MyitemName != null)
             {
              int  id = MyitemName.Id;

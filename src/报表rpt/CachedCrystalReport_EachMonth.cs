@@ -63,8 +63,7 @@ namespace WindowsFormsFamilyManage.报表rpt
         {
             // Returning null supplies no custom key, so the cache keys this report its default
             // way.
-            String key = null;
-            return key;
+            return null;
         }
     }
 }
