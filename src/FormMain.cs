@@ -33,7 +33,7 @@ namespace WindowsFormsFamilyManage
             public_class.InsertComShopID(comboAcount);
             public_class.Fill_DelUser_ComboBox(comboUser);
             public_class.InsertComShopID_Kind(comboKind);
-            public_class.InsertComboBoxFisrtKind(comboFirstKind);
+            public_class.InsertComboBoxFirstKind(comboFirstKind);
             public_class.InsertComShopExpense(comboExpense);
         }
 

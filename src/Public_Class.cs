@@ -79,16 +79,16 @@ namespace WindowsFormsFamilyManage
 
                 // The procedure must set @sum; a DBNull output makes Convert.ToDecimal throw
                 // InvalidCastException.
-                decimal AccoutsMoney = Convert.ToDecimal(param[1].Value);
+                decimal AccountsMoney = Convert.ToDecimal(param[1].Value);
                 // Equal counts as enough: a balance of 100.00 passes a sum of 100.00.
-                if (AccoutsMoney >= sum)
+                if (AccountsMoney >= sum)
                 {
                     conn.Close();
                     return true;
                 }
                 else
                 {
-                    MessageBox.Show("《" + accounts + "》账户金额不够" + "\n" + "《" + accounts + "》账户金额：" + AccoutsMoney, "提示");
+                    MessageBox.Show("《" + accounts + "》账户金额不够" + "\n" + "《" + accounts + "》账户金额：" + AccountsMoney, "提示");
                     conn.Close();
                     return false;
                 }
@@ -107,8 +107,8 @@ namespace WindowsFormsFamilyManage
             // exactly two digits and no sign is allowed.
             string templateString = @"^[0-9]+(\.[0-9]{2})?$";//金额格式
             Regex myregex = new Regex(templateString);//实例化REGEX类
-            string thsunm = sum.Text.Trim();
-            if (myregex.IsMatch(thsunm))
+            string sumText = sum.Text.Trim();
+            if (myregex.IsMatch(sumText))
             {
                 return true;//如果匹配，返回真
             }
@@ -126,8 +126,8 @@ namespace WindowsFormsFamilyManage
             // punctuation and empty text fail.
             string templateString = @"^[A-Za-z0-9\u4e00-\u9fa5]+$"; //名称格式
             Regex myregex = new Regex(templateString);//实例化REGEX类
-            string ssr = Name.Text.Trim();
-            if (myregex.IsMatch(ssr))
+            string nameText = Name.Text.Trim();
+            if (myregex.IsMatch(nameText))
             {
                 return true;//如果匹配，返回真
             }
@@ -178,7 +178,7 @@ namespace WindowsFormsFamilyManage
             }
         }
 
-        public void InsertComboBoxFisrtKind(ComboBox cb)
+        public void InsertComboBoxFirstKind(ComboBox cb)
         {
             getsqlconnection = new GoodMethod.getSqlConnection();
             myCon = getsqlconnection.GetCon();
@@ -203,10 +203,10 @@ namespace WindowsFormsFamilyManage
         {
             // Throws InvalidCastException if the list holds anything other than Items_Class
             // entries.
-            Items_Class MyitemName = (Items_Class)cb.SelectedItem;
-            if (MyitemName != null)
+            Items_Class myItem = (Items_Class)cb.SelectedItem;
+            if (myItem != null)
             {
-             int  id = MyitemName.Id;
+             int  id = myItem.Id;
 
                 if (id == 0)
                 {

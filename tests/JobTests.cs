@@ -85,7 +85,7 @@ public class JobTests
 
     [Fact]
     public void TopCategoriesListed() =>
-        Assert.Equal(new[] { "收入", "支出" }, Fill(pc.InsertComboBoxFisrtKind, "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 2, 0), (@p1, 1, 1), (@p2, 1, 0)", "支出", "工资", "收入"));
+        Assert.Equal(new[] { "收入", "支出" }, Fill(pc.InsertComboBoxFirstKind, "insert into fenleilibiao_Table (Name, Kind, Pid) values (@p0, 2, 0), (@p1, 1, 1), (@p2, 1, 0)", "支出", "工资", "收入"));
 
     [Fact]
     public void ExpenseKindsListed() =>
