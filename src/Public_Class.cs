@@ -64,8 +64,8 @@ namespace WindowsFormsFamilyManage
             // Sized to 10 characters, so longer account names are cut to 10 when sent.
             param[0] = new SqlParameter("@Name", SqlDbType.VarChar, 10);//设置参数列
             param[1] = new SqlParameter("@sum", SqlDbType.Money);
-            param[0].Direction = ParameterDirection.Input;//设置参数值可输入 ❶
-            param[1].Direction = ParameterDirection.Output; //设置参数值可输出 ❷
+            param[0].Direction = ParameterDirection.Input;//设置参数值可输入
+            param[1].Direction = ParameterDirection.Output; //设置参数值可输出
 
             param[0].Value = accounts;//添加参数值
 
